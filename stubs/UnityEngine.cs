@@ -247,7 +247,7 @@ namespace UnityEngine
         {
             hitInfo = default;
             float nearest = float.MaxValue;
-            foreach (var c in SceneManager.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()))
+            foreach (var c in SceneManager.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => !c.size.Equals(Vector3.zero)))
             {
                 float enter = float.MinValue, exit = float.MaxValue;
                 for (int i = 0; i < 3; i++)
@@ -262,7 +262,7 @@ namespace UnityEngine
                     enter = Math.Max(enter, Math.Min(low / direction[i], high / direction[i]));
                     exit = Math.Min(exit, Math.Max(low / direction[i], high / direction[i]));
                 }
-                if (enter >= 0 && enter <= exit && enter < nearest && !c.size.Equals(Vector3.zero))
+                if (enter >= 0 && enter <= exit && enter < nearest)
                 {
                     nearest = enter;
                     hitInfo.collider = c;
