@@ -390,7 +390,7 @@ namespace UnityEngine.SceneManagement
                     timers.Add((timer.owner, timer.method, timer.at + timer.every, timer.every));
                 timer.owner.Call(timer.method);
             }
-            foreach (var behaviour in behaviours.Where(b => b.started && b.gameObject.activeInHierarchy && b))
+            foreach (var behaviour in behaviours.Where(b => b.started && b.gameObject.activeInHierarchy))
                 behaviour.Call("Update");
             foreach (var gameObject in doomed)
             {
