@@ -382,7 +382,7 @@ public class HeliController : MonoBehaviour
 
 
         if (uiNeedle)
-            uiNeedle.transform.eulerAngles = new Vector3(uiNeedle.transform.rotation.x, uiNeedle.transform.rotation.y, -displayV / 2);
+            uiNeedle.transform.eulerAngles = new Vector3(uiNeedle.transform.eulerAngles.x, uiNeedle.transform.eulerAngles.y, -displayV / 2);
     }
 
     void OnCollisionEnter(Collision other)

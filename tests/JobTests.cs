@@ -39,6 +39,7 @@ public class JobTests
     {
         var level = Fresh();
         var text = level.heli.modeText;
+        level.heli.uiNeedle.transform.eulerAngles = new Vector3(20, 0, 0);
         Assert.Equal(("Stop", Color.black), (text.text, text.color));
         Assert.True(level.heli.flyAudio.isPlaying && !level.heli.flyAudio.mute);
         Throttle(level, 0.3f, 0.1f);
@@ -47,6 +48,7 @@ public class JobTests
         Assert.Equal(("Flying", Color.green), (text.text, text.color));
         Assert.Equal(0.7f * (1 - MathF.Exp(-0.4f * 8.1f)), level.Speed, 2);
         Assert.True(level.plane.transform.position.z > 200);
+        Assert.Equal((20f, 0f), (level.heli.uiNeedle.transform.eulerAngles.x, level.heli.uiNeedle.transform.eulerAngles.y));
         Assert.Equal(-level.Speed * 100, level.heli.uiNeedle.transform.eulerAngles.z, 3);
         Assert.Equal(0.8f + level.Speed / 5, level.heli.flyAudio.pitch, 1);
 
