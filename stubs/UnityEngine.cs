@@ -108,7 +108,7 @@ namespace UnityEngine
 
         public Transform parent { get; private set; }
         public Vector3 localEulerAngles { get => eulerAngles; set => eulerAngles = value; }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.euler; }
+        public Quaternion rotation { get => new Quaternion { euler = eulerAngles }; set => eulerAngles = value.euler; }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -168,23 +168,10 @@ namespace UnityEngine
         public float x, y;
     }
 
+    // A rotation, kept as its euler angles: nothing here reads its components.
     public struct Quaternion
     {
-        public float x, y, z, w;
         internal Vector3 euler;
-
-        // The turns about z, x and y, in that order, as one quaternion.
-        public static Quaternion Euler(Vector3 e)
-        {
-            float h = MathF.PI / 360;
-            float sx = MathF.Sin(e.x * h), cx = MathF.Cos(e.x * h), sy = MathF.Sin(e.y * h), cy = MathF.Cos(e.y * h);
-            float sz = MathF.Sin(e.z * h), cz = MathF.Cos(e.z * h);
-            return new Quaternion
-            {
-                x = cy * sx * cz + sy * cx * sz, y = sy * cx * cz - cy * sx * sz,
-                z = cy * cx * sz - sy * sx * cz, w = cy * cx * cz + sy * sx * sz, euler = e
-            };
-        }
     }
 
     public struct Color
