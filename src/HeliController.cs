@@ -449,7 +449,7 @@ public class HeliController : MonoBehaviour
 		// oneTime keeps several collisions in the same frame from spawning more than one wreck.
 		if (oneTime == true)
         {
-            GameObject p = Instantiate(wreckedPlane, transform.position, transform.rotation) as GameObject;
+            Instantiate(wreckedPlane, transform.position, transform.rotation);
             planeCamera.SetActive(false);
             // In these levels the canvas switches to the camera tagged BlastPlane so the UI keeps
             // rendering after the plane camera is turned off.
