@@ -8,8 +8,8 @@ using Xunit;
 // GameOver, the checkpoint counter and the stand-in's scene are static.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of ../shared/jobs.md, in the example's level, then the rule cases the jobs rest on.
-public class JobTests
+// One test for each thing the game does, in the example's level, then the rule cases those rest on.
+public class GameTests
 {
     static Level Fresh()
     {
